@@ -80,7 +80,7 @@ namespace iDEA.TestExecutive.Example.Tests
 
         public virtual bool Equals(CustomTesterSettings? other)
         {
-            return this == other || (base.Equals(other) && EqualityComparer<bool>.Default.Equals(_markUUT, other._markUUT) && EqualityComparer<string>.Default.Equals(_securityKeyGenFile, other._securityKeyGenFile));
+            return (object)this == other || (base.Equals(other) && EqualityComparer<bool>.Default.Equals(_markUUT, other._markUUT) && EqualityComparer<string>.Default.Equals(_securityKeyGenFile, other._securityKeyGenFile));
         }
     }
 }
