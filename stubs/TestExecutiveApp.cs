@@ -1,7 +1,7 @@
 // Stand-in for the framework's tester application (IDEA.TestExecutive.App.*, IDEA.UI.Wpf.*): the
 // main-window view model base that calls its overrides, the toolbar, the status items and the
 // barcode service, in plain .NET so that the view model runs without WPF. The save dialog is plain:
-// it answers with a file of the default name in the temp folder.
+// it answers with a file of the default name in the temp folder, or with what a test sets.
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows.Input;
@@ -80,8 +80,14 @@ namespace IDEA.TestExecutive.App.Utilities
 {
     public static class DialogServiceWrapper
     {
+        /// <summary>
+        /// What the user picks, set by a test: an empty string for Cancel; while null the dialog
+        /// answers with the default name in the temp folder.
+        /// </summary>
+        public static string? Answer { get; set; }
+
         public static string RaiseSaveFileDialog(string title, string extension, string defaultName, bool overwritePrompt) =>
-            Path.Combine(Path.GetTempPath(), $"{defaultName}.{extension}");
+            Answer ?? Path.Combine(Path.GetTempPath(), $"{defaultName}.{extension}");
     }
 }
 

@@ -2,6 +2,7 @@ using System.Reflection;
 using IDEA.CommonModels.Enums;
 using IDEA.Hardware.Services;
 using IDEA.TestExecutive.App.Services;
+using IDEA.TestExecutive.App.Utilities;
 using IDEA.TestExecutive.Core.Services;
 using IDEA.TestExecutive.Tests;
 using iDEA.TestExecutive.Example.Services;
@@ -97,7 +98,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Clear_all_results_writes_the_backup_then_closes_the_progress_dialog()
+    public void Clear_all_results_closes_the_progress_dialog_after_the_backup_or_its_failure_and_does_nothing_when_cancelled()
     {
         var path = Path.Combine(Path.GetTempPath(), "backup.sql");
         File.Delete(path);
@@ -107,5 +108,24 @@ public class JobTests
         Task.Run(() => tester.Toolbar("Clear all results").Execute(null));
         Assert.True(SpinWait.SpinUntil(() => controller.GetValue(tester.ViewModel) is ProgressDialogController { IsOpen: false }, 5000));
         Assert.Contains("TestRuns", File.ReadAllText(path));
+
+        try
+        {
+            // Cancel in the save dialog: no progress dialog, so no backup and no delete.
+            DialogServiceWrapper.Answer = string.Empty;
+            tester = new Tester();
+            tester.Toolbar("Clear all results").Execute(null);
+            Assert.Null(controller.GetValue(tester.ViewModel));
+
+            // A backup that fails, into a folder that does not exist, still closes the dialog.
+            DialogServiceWrapper.Answer = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "backup.sql");
+            tester = new Tester();
+            Task.Run(() => tester.Toolbar("Clear all results").Execute(null));
+            Assert.True(SpinWait.SpinUntil(() => controller.GetValue(tester.ViewModel) is ProgressDialogController { IsOpen: false }, 5000));
+        }
+        finally
+        {
+            DialogServiceWrapper.Answer = null;
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace iDEA.TestExecutive.Example.Tests
 
             // ArgumentList quotes each entry separately, so a seed containing spaces still reaches
             // the tool as one argument.
-            Process process = new()
+            using Process process = new()
             {
                 StartInfo =
                 {

@@ -107,6 +107,11 @@ public class MainWindowViewModel : TesterMainWindowViewModel
         DockerDatabaseConnectionData connData = DatabaseConnectionsManager.Instance.GetDockerConnectionData(TestRunDbContext.ConnSettingNameStr);
 
         var path = DialogServiceWrapper.RaiseSaveFileDialog("Save backup", "sql", "backup", false);
+        if (string.IsNullOrEmpty(path))
+        {
+            // Cancelled: without a backup file nothing is deleted.
+            return;
+        }
 
         // The dialog context is this view model, so the window must be registered with
         // DialogCoordinator for the dialog to appear.
@@ -121,7 +126,15 @@ public class MainWindowViewModel : TesterMainWindowViewModel
         var sw = System.Diagnostics.Stopwatch.StartNew();
         // Task.Run keeps the blocking backup and delete off the UI thread so the dialog stays
         // responsive. The stopwatch times only this step.
-        await Task.Run(() => { TestRunSqlUtilities.BackupAndDeletePreviousTestRuns(connData, path); });
+        try
+        {
+            await Task.Run(() => { TestRunSqlUtilities.BackupAndDeletePreviousTestRuns(connData, path); });
+        }
+        catch (Exception ex)
+        {
+            // A failed backup or delete is logged, and the dialog still closes below.
+            Log.Error(ex, "Cleanup of the previous test runs failed");
+        }
         sw.Stop();
 
         Log.Information("Cleanup took {Time}ms", sw.ElapsedMilliseconds);
