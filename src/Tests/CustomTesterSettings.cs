@@ -66,7 +66,7 @@ namespace iDEA.TestExecutive.Example.Tests
             builder.Append("MarkUUT = ");
             builder.Append(MarkUUT.ToString());
             builder.Append(", SecurityKeyGenFile = ");
-            builder.Append((object) SecurityKeyGenFile);
+            builder.Append(SecurityKeyGenFile);
             // Always true since this record always writes its own fields, so ToString adds the
             // space before '}'.
             return true;
