@@ -36,8 +36,7 @@ namespace iDEA.TestExecutive.Example.Tests
 
         public override ITestPackageDescriptor GetTestMethodPackageDescriptor()
         {
-            ITestMethods testMethodInstance = this;
-            return new TestPackageDescriptor(typeof(ExampleTestMethods), testMethodInstance);
+            return new TestPackageDescriptor(typeof(ExampleTestMethods), this);
         }
         public virtual StepExecutionResult NewMethod(StepExecutionInput parameterList)
         {
