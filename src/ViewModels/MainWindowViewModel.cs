@@ -115,10 +115,8 @@ public class MainWindowViewModel : TesterMainWindowViewModel
 
         // The dialog context is this view model, so the window must be registered with
         // DialogCoordinator for the dialog to appear.
-        var backup = await DialogCoordinator.ShowProgressAsync(this, "Cleanup", string.Empty, true,
+        _backupController = await DialogCoordinator.ShowProgressAsync(this, "Cleanup", string.Empty, true,
             new MetroDialogSettings() { NegativeButtonText = Resource.Cancel });
-
-        _backupController = backup;
         // The dialog is indeterminate because the backup reports no progress.
         _backupController.SetIndeterminate();
         _backupController.SetMessage("Backing up...");
